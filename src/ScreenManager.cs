@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using bugreport;
+
+/// <summary>
+/// Has no behaviour; Start and Update are empty.
+/// </summary>
+public class ScreenManager : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
