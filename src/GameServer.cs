@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Collections.Generic;
 using System;
-using BuildInfo;
 
 /// <summary>
 /// Persistent singleton that sends queued requests one at a time, in order, with timeout, retry and

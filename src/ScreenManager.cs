@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using bugreport;
 
 /// <summary>
 /// Has no behaviour; Start and Update are empty.
