@@ -1,0 +1,5 @@
+public enum ECurrencyType
+{
+    money1,
+    money2,
+}

@@ -1,0 +1,9 @@
+public class SymbolInfo
+{
+    public int id;
+
+    public SymbolInfo(int id)
+    {
+        this.id = id;
+    }
+}
