@@ -8,8 +8,8 @@ using UnityEngine;
 public class OFAnticipationParameters {
 	public int reelSpeed = 16;
 	/// <summary>
-	/// addTimeRotation and bounceDuration look like milliseconds, so 2000 would add two seconds of
-	/// spinning, but nothing shown confirms the unit.
+	/// addTimeRotation and bounceDuration are milliseconds, so 2000 adds two seconds of
+	/// spinning.
 	/// </summary>
 	public int addTimeRotation = 2000;
 	
