@@ -1,0 +1,5 @@
+public enum EBuyDialogType
+{
+    coins,
+    gems,
+}
