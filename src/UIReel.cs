@@ -81,14 +81,14 @@ public class UIReel : MonoBehaviour
 
 	IEnumerator WaitAndSpin()
 	{
-		yield return new WaitForSeconds(SlotGame.CurrentSpinMode.spinStartDelay[id]);
+		yield return new WaitForSeconds(SlotGame.CurrentSpinMode.spinStartDelay[id] / 1000f);
 
 		reelMode = EReelMode.rotate;
 		speed = 0.0f;
 		float reel_speed = SlotGame.CurrentSpinMode.spinSpeed;
 		// Speed ramps from reel_speed times spinAccelerationRatio up to reel_speed over
-		// spinStartAcceleration seconds, via SetSpeed.
-		TweenValue tv = TweenValue.Begin(gameObject, SlotGame.CurrentSpinMode.spinStartAcceleration, reel_speed * SlotGame.CurrentSpinMode.spinAccelerationRatio, reel_speed);
+		// spinStartAcceleration milliseconds, via SetSpeed.
+		TweenValue tv = TweenValue.Begin(gameObject, SlotGame.CurrentSpinMode.spinStartAcceleration / 1000f, reel_speed * SlotGame.CurrentSpinMode.spinAccelerationRatio, reel_speed);
 		tv.OnValueChange = SetSpeed;
 	}
 

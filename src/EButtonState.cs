@@ -1,0 +1,6 @@
+public enum EButtonState
+{
+	normal,
+	pressed,
+	disabled,
+}

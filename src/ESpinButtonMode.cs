@@ -1,0 +1,5 @@
+public enum ESpinButtonMode
+{
+	spin,
+	stop,
+}
