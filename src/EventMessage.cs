@@ -40,8 +40,6 @@ public class MessageReelStop : EventMessage
 public class WinCombination
 {
     public int line_id;
-    public int symbol_id;
-    public float win;
     public int[][] win_symbols = new int[0][];
 }
 

@@ -336,7 +336,7 @@ public class SlotGame : ScreenBase
 		{
 			foreach (JSON win in wins)
 			{
-				WinCombination c = new WinCombination() { line_id = win.ToInt("line"), symbol_id = win.ToInt("symbol"), win = win.ToFloat("win"), win_symbols = Rows(win, "pos") };
+				WinCombination c = new WinCombination() { line_id = win.ToInt("line"), win_symbols = Rows(win, "pos") };
 				EventAggregator.CallEvent(ESlotEvent.SlotEventShowWinCombination, new MessageWinCombination() { combination = c, playingTime = 1f });
 				yield return new WaitForSeconds(1f);
 			}
