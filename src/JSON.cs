@@ -131,6 +131,12 @@ public class JSON
         if (t == typeof(double)) return (T)(object)ToNumber(item);
         if (t == typeof(string)) return (T)(object)(item == null ? null : item.ToString());
         if (t == typeof(JSON) && item is string) return (T)(object)new JSON((string)item);
+        if (t == typeof(int[]))
+        {
+            var row = new JSON();
+            row.fields["row"] = item;
+            return (T)(object)row.ToArray<int>("row");
+        }
         return default(T);
     }
 

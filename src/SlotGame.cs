@@ -264,7 +264,7 @@ public class SlotGame : ScreenBase
 			yield return null;
 
 		OFSpinMode m = CurrentSpinMode;
-		int[][] window = Rows(spin, "window");
+		int[][] window = spin.ToArray<int[]>("window");
 		MessageStop ms = new MessageStop();
 		int seen = 0;
 		foreach (UIReel reel in reels)
@@ -336,7 +336,7 @@ public class SlotGame : ScreenBase
 		{
 			foreach (JSON win in wins)
 			{
-				WinCombination c = new WinCombination() { line_id = win.ToInt("line"), win_symbols = Rows(win, "pos") };
+				WinCombination c = new WinCombination() { line_id = win.ToInt("line"), win_symbols = win.ToArray<int[]>("pos") };
 				EventAggregator.CallEvent(ESlotEvent.SlotEventShowWinCombination, new MessageWinCombination() { combination = c, playingTime = 1f });
 				yield return new WaitForSeconds(1f);
 			}
@@ -347,7 +347,7 @@ public class SlotGame : ScreenBase
 				continue;
 			JSON s = spin.ToJSON(key);
 			EventAggregator.CallEvent(key == "scatter" ? ESlotEvent.SlotEventShowScatterFlash : ESlotEvent.SlotEventShowBonusFlash);
-			EventAggregator.CallEvent(ESlotEvent.SlotEventHighlightSymbols, new MessageHightLightSymbols() { win_symbols = Rows(s, "pos"), hightLightTime = 2f, symbol_id = s.ToInt("symbol") });
+			EventAggregator.CallEvent(ESlotEvent.SlotEventHighlightSymbols, new MessageHightLightSymbols() { win_symbols = s.ToArray<int[]>("pos"), hightLightTime = 2f, symbol_id = s.ToInt("symbol") });
 			yield return new WaitForSeconds(2f);
 		}
 
@@ -436,21 +436,5 @@ public class SlotGame : ScreenBase
 		foreach (int id in ids)
 			l.Add(new SymbolInfo(id));
 		return l;
-	}
-
-	/// <summary>
-	/// An array of int arrays, as the offline server adds it or as it is parsed from text.
-	/// </summary>
-	static int[][] Rows(JSON json, string key)
-	{
-		object[] arr = json.ToArray<object>(key);
-		int[][] rows = new int[arr.Length][];
-		JSON row = new JSON();
-		for (int i = 0; i < arr.Length; i++)
-		{
-			row.fields["r"] = arr[i];
-			rows[i] = row.ToArray<int>("r");
-		}
-		return rows;
 	}
 }
