@@ -18,10 +18,12 @@ public class Money1Control : GameBaseControl {
 
 	public override void RegisterListeners () {
 		Player.OnPlayerMoney1Changed += StartTween;
+		EventAggregator.AddListener (ESlotEvent.SlotEventHUDBuyButtonClick, OnBuyButtonClick);
 	}
 
 	public override void UnregisterListeners () {
 		Player.OnPlayerMoney1Changed -= StartTween;
+		EventAggregator.RemoveListener (ESlotEvent.SlotEventHUDBuyButtonClick, OnBuyButtonClick);
 	}
 
 	private void Start () {
@@ -78,6 +80,10 @@ public class Money1Control : GameBaseControl {
 
 	public void OnAddCoinsClick () {
 		PriceManager.OpenShopDialog (EBuyDialogType.coins);
+	}
+
+	private void OnBuyButtonClick (EventMessage mes) {
+		OnAddCoinsClick ();
 	}
 
 	#endregion

@@ -132,6 +132,7 @@ public class PartFTests : IDisposable
 		Host.Do("click SpinButton");
 		EngineLoop.Run(1f);
 		Assert.True(Has(ESlotEvent.SlotEventHUDBuyButtonClick));
+		Assert.Equal(EBuyDialogType.coins, Host.Find<DialogBase>("ShopDialog").data["type"]);
 		Assert.False(Has(ESlotEvent.SlotEventSpin));
 		Assert.False(UISpinButton.current.locked);
 	}

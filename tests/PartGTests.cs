@@ -79,6 +79,7 @@ public class PartGTests
 
             Do("promo sale", "wait 0.1", "click OnSaleClick", "wait 0.5");
             Assert.Equal(1, buys);
+            Assert.Equal(EBuyDialogType.coins, Find<DialogBase>("ShopDialog").data["type"]);
             Do("promo discount", "wait 0.1", "click OnDiscountClick", "wait 1");
             Assert.Equal(10000f, Player.current.money1);
             Do("promo redirect", "wait 0.1", "click OnRedirectClick", "wait 0.5");
