@@ -55,7 +55,7 @@ public static class Commands
                     Call(Find(a[1]), a[2], a.Length > 3 ? a[3] : null);
                     break;
                 case "promo":
-                    string packet = a[1] == "info" ? "https://promo.example/news" : "coins_1";
+                    string packet = a[1] == "info" || a[1] == "redirect" ? "https://promo.example/news" : "coins_1";
                     string options = "{\"type\":\"" + a[1] + "\",\"background\":\"/promo/" + a[1] + ".png\",\"packet_name\":\"" + packet + "\",\"remain_time\":" + (a.Length > 2 ? a[2] : "60") + "}";
                     PromotionWindow.Show(new PromotionWindowData(new JSON("{\"options\":" + options + "}")));
                     break;

@@ -30,6 +30,7 @@ public static class SlotScene
 		pack.backgroundFreeSpins = global::Build.Clip("theme_free_spins_music");
 		pack.reelRotation = global::Build.Clip("theme_reels");
 		pack.buttonSpin = global::Build.Clip("theme_spin");
+		pack.reelSingleStop = global::Build.Clip("theme_reel_stop");
 		pack.win = global::Build.Clip("theme_win");
 
 		game.reels = new UIReel[5];

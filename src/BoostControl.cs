@@ -45,7 +45,7 @@ public class BoostControl : GameBaseControl {
 		boostMode = new_boost > 0;
 		
 		// The mode is redrawn only on a real change; OnGetBoostList passes the same value twice
-		// only to set boostMode.
+		// to set boostMode and redraws the mode itself once it is inited.
 		if(old_boost != new_boost)
 			SetMode();
 	}
@@ -78,6 +78,7 @@ public class BoostControl : GameBaseControl {
 		OnBoostStateChanged(Player.current.active_boost, Player.current.active_boost);
 
 		isInited = true;
+		SetMode();
 	}
 
 	#region control events

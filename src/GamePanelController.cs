@@ -271,6 +271,7 @@ public class GamePanelController : MonoBehaviour
             old_coin_win_value = value;
         } else {
             JackpotLabel.text = "0";
+            old_coin_win_value = 0;
             JackpotObject.SetActive(false);
         }
     }

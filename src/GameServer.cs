@@ -225,5 +225,6 @@ public class GameServer : MonoBehaviour {
 	IEnumerator SendError(RequestData rd) {
 		rd.Init();
 		yield return rd.www;
+		rd.DisposeWWW();
 	}
 }

@@ -30,7 +30,7 @@ public class LobbyCloudController : MonoBehaviour
 			startPos.x = Random.Range(-w.width/2, w.width/2);
 			// The first pass starts at a random x, so the time is scaled to the distance left to
 			// keep the same speed as later passes.
-			t = speed * (startPos.x + w.width/2) / w.width; 
+			t = speed * (toRight ? w.width/2 - startPos.x : startPos.x + w.width/2) / w.width; 
 		}
 		else
 		{

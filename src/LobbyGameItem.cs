@@ -145,7 +145,7 @@ public class LobbyGameItem : MonoBehaviour {
 
         Transition.SetLockCollider(false);
 
-        loadSprite.gameObject.SetActive(false);
+        loadSprite.gameObject.SetActive(!GameCache.isGameCached(info));
     }
 
     IEnumerator ShowLoadProgress()
@@ -159,9 +159,9 @@ public class LobbyGameItem : MonoBehaviour {
             yield return new WaitForSeconds(0.1f);
         }
 
-        // isLoaded is set after any finished download, even one that logged an error.
+        // Only a download that reached the cache counts as loaded.
         Destroy(progressObject);
-        isLoaded = true;
+        isLoaded = GameCache.isGameCached(info);
     }
 
     void CreateProgress()

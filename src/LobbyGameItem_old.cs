@@ -255,8 +255,8 @@ public class LobbyGameItem_old : MonoBehaviour {
         }
 
         Destroy(progressObject);
-        // isLoaded is set after any finished download, even one that logged an error.
-        isLoaded = true;
+        // Only a download that reached the cache counts as loaded.
+        isLoaded = GameCache.isGameCached(info);
     }
 
     void CreateProgress()

@@ -100,6 +100,7 @@ public class LobbyGameSelector : MonoBehaviour
         if (pressed)
         {
             speedScroll = false;
+            autoScroll  = false;
             deltaScroll = Vector2.zero;
             timeScroll = Time.time;
         }
@@ -190,7 +191,7 @@ public class LobbyGameSelector : MonoBehaviour
             {
                 if (180 - Mathf.Abs(item.currentAngle) < currAngle)
                 {
-                    currAngle   = 180 - item.currentAngle;
+                    currAngle   = 180 - Mathf.Abs(item.currentAngle);
                     lobbyItem   = item;
                 }
             }

@@ -63,6 +63,8 @@ public class MuseumExposition : MonoBehaviour
 
 		if(www.error==null)
 		{
+			// A pack that arrived from an earlier pick is unloaded before this one is shown.
+			Reset();
 			bundle = www.assetBundle;
 			// Only the first asset name is loaded, so each pack must hold its exhibit prefab as
 			// its sole or first asset.

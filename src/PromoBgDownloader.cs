@@ -24,9 +24,10 @@ public class PromoBgDownloader : MonoBehaviour {
 	IEnumerator Download() {
 		WWW www = new WWW(url);
 		yield return www;
-		if (www.error == null && www.texture != null) {
-			GameCache.SaveTexture(www.texture,url);
-			pwd.background = www.texture;
+		Texture2D texture = www.error == null ? www.texture : null;
+		if (texture != null) {
+			GameCache.SaveTexture(texture,url);
+			pwd.background = texture;
 		}
 
 		www.Dispose();

@@ -51,7 +51,8 @@ public class PromotionWindowData {
 				EventAggregator.CallEvent(ESlotEvent.SlotEventNeedRefreshPrice);
 				break;
 			case EPromoType.info: 
-				// For info promos the link is read from the "packet_name" key.
+			case EPromoType.redirect:
+				// For info and redirect promos the link is read from the "packet_name" key.
 				action_url = options.ToString("packet_name");
 				break;
 		}

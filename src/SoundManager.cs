@@ -250,7 +250,7 @@ public class SoundManager : MonoBehaviour
     private void OnReelSingleStop(EventMessage mes)
     {
         MessageReelStop mrs = (MessageReelStop)mes;
-        AudioClip clip = themePack.reelSingleStop;
+        AudioClip clip = null;
         switch (mrs.reelID)
         {
             case 0: clip = defaultReelStop0; break;
@@ -259,7 +259,7 @@ public class SoundManager : MonoBehaviour
             case 3: clip = defaultReelStop3; break;
             case 4: clip = defaultReelStop4; break;
         }
-        if (clip == null)
+        if (themePack.reelSingleStop != null)
         {
             clip = themePack.reelSingleStop;
         }

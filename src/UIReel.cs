@@ -350,15 +350,11 @@ public class UIReel : MonoBehaviour
 			{
 				symbols[i].transform.localPosition += last_delta;
 
-				// Shifting back only wraps symbols when delta.y is positive.
-				if (delta.y > 0)
+				if ((delta.y > 0 && symbols[i].transform.localPosition.y > this.start_pos.y) ||
+					(delta.y < 0 && symbols[i].transform.localPosition.y < this.start_pos.y))
 				{
-					if (symbols[i].transform.localPosition.y > this.start_pos.y)
-					{
-						symbols[i].transform.localPosition -= (start_pos - finish_pos);
-						SetNextSymbolShift(i, symbols[i]);
-						
-					}
+					symbols[i].transform.localPosition -= (start_pos - finish_pos);
+					SetNextSymbolShift(i, symbols[i]);
 				}
 			}
 		}

@@ -126,10 +126,10 @@ public class UISpinButton : MonoBehaviour
         SlotGame.current.SetSpinMode("autoSpin");
 
         // OnButtonClick treats auto_mode as a request to cancel, so it is cleared for this one
-        // call and set again to start the first spin.
+        // call and set again unless that call could not spin and stopped auto-spin.
         auto_mode = false;
         OnButtonClick();
-        auto_mode = true;
+        auto_mode = auto_counter > 0;
     }
 
     public void StopAutoSpin(EventMessage mes)

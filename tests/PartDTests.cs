@@ -100,6 +100,9 @@ public class PartDTests
         Assert.False(panel.gameObject.activeSelf);
         Assert.Equal("15", Text("Money2Text"));
         Assert.Contains("BoostButton (disabled)", Do("tree"));
+        Do("click Back", "wait 1", "click Game1", "wait 1");
+        Assert.NotNull(GameObject.Find("BoostIcon"));
+        Assert.Contains("BoostButton (disabled)", Do("tree"));
         Do("click SpinButton");
         EngineLoop.RunUntil(() => Find<UIButtonColor>("BetPlus").isEnabled, 30f);
         Assert.Equal(0, Player.current.active_boost);

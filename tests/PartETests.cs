@@ -131,7 +131,7 @@ public class PartETests
     }
 
     [Fact]
-    public void FailedDownloadHidesBadgeAndStillCountsAsLoaded()
+    public void FailedDownloadKeepsBadgeAndAsksToDownloadAgain()
     {
         string assets = Application.streamingAssetsPath;
         Application.streamingAssetsPath = Path.Combine(Path.GetTempPath(), "slots-no-assets");
@@ -140,10 +140,15 @@ public class PartETests
             Lobby(4);
             Host.Do("click Game2", "send LoadGameDialog OnOkClick", "wait 0.3");
             LobbyGameItem game2 = Host.Find<LobbyGameItem>("Game2");
-            Assert.False(Shown("Game2/LoadBadge"));
+            Assert.True(Shown("Game2/LoadBadge"));
             Assert.False(GameCache.isGameCached(game2.info));
             Host.Do("click Game2");
-            Assert.Same(game2.info, Game.current.currentGame);
+            Assert.True(Shown("LoadGameDialog"));
+            Host.Do("send LoadGameDialog CloseDialog");
+            Turn("Tile2", -720);
+            Host.Do("click Tile2", "send LoadGameDialog OnOkClick", "wait 0.3", "click Tile2", "wait 0.5");
+            Assert.True(Shown("LoadGameDialog"));
+            Assert.Equal("lobby", Application.loadedLevelName);
         }
         finally
         {

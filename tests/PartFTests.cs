@@ -257,6 +257,9 @@ public class PartFTests : IDisposable
 		Host.Do("click BetPlus", "click SpinButton", "wait 0.2");
 		foreach (string clip in new[] { "theme_music", "defaultButtonBet", "theme_spin", "theme_reels" })
 			Assert.NotNull(GameObject.Find(clip));
+		EngineLoop.RunUntil(() => Has(ESlotEvent.SlotEventReelStopSingleSound), 10f);
+		Assert.NotNull(GameObject.Find("theme_reel_stop"));
+		Assert.Null(GameObject.Find("defaultReelStop0"));
 		Settle();
 		Assert.Null(GameObject.Find("theme_reels"));
 		Host.Do("click Back", "wait 0.5");

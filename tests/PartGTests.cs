@@ -83,7 +83,7 @@ public class PartGTests
             Do("promo discount", "wait 0.1", "click OnDiscountClick", "wait 1");
             Assert.Equal(10000f, Player.current.money1);
             Do("promo redirect", "wait 0.1", "click OnRedirectClick", "wait 0.5");
-            Assert.Empty(Application.lastOpenedURL);
+            Assert.Equal("https://promo.example/news", Application.lastOpenedURL);
             Do("promo info", "wait 0.1", "click OnCloseClick", "wait 0.5");
             Assert.Equal(5, resumes);
         }
