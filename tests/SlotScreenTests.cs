@@ -10,12 +10,12 @@ using Random = UnityEngine.Random;
 /// 4 wins line 9 (10 at bet 1), 15 puts bonus symbols on reels 0 and 1, 19 three scatters, 105
 /// three bonus symbols, 2 a coin on reel 1.
 /// </summary>
-public class PartFTests : IDisposable
+public class SlotScreenTests : IDisposable
 {
 	List<(ESlotEvent e, EventMessage m, float t)> log = new List<(ESlotEvent, EventMessage, float)>();
 	Dictionary<ESlotEvent, Action<EventMessage>> ears = new Dictionary<ESlotEvent, Action<EventMessage>>();
 
-	public PartFTests()
+	public SlotScreenTests()
 	{
 		foreach (ESlotEvent e in Enum.GetValues(typeof(ESlotEvent)))
 			EventAggregator.AddListener(e, ears[e] = m => log.Add((e, m, Time.time)));

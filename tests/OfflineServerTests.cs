@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Host;
 
-public class PartCTests
+public class OfflineServerTests
 {
     static JSON Player(JSON answer) => answer.ToJSON("player");
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Host;
 
-public class PartDTests
+public class PlayerAndHudTests
 {
     static string Text(string label) => Find<UILabel>(label).text;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Host;
 
-public class PartGTests
+public class PromotionWindowTests
 {
     static PromotionWindowData Data(string options) => new PromotionWindowData(new JSON("{\"options\":" + options + "}"));
 

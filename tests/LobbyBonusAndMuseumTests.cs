@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PartETests
+public class LobbyBonusAndMuseumTests
 {
     /// <summary>
     /// A new player with this many artifacts (4 open a game) logs in and reaches the lobby.

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PartATests
+public class WidgetsSettingsAndDataTests
 {
     [Fact]
     public void SettingsSwitchesOutliveARestart()

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Host;
 
-public class PartBTests
+public class RequestQueueAndDialogTests
 {
     static StubGameServer RemoteLobby()
     {
