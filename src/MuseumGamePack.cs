@@ -47,13 +47,11 @@ public class MuseumGamePack : MonoBehaviour
 
     private void ShowDialog(string descr)
     {
-        // Selects the dialog type by its numeric value in EDialogType; the dialog reads the text
-        // under the "descr" key.
-        int dialogID = 28;
+        // The dialog reads the text under the "descr" key.
         Dictionary<string, object> data = new Dictionary<string, object>();
         data.Add("descr", descr);
             
-        DialogManager.ShowDialog((EDialogType)dialogID, data);
+        DialogManager.ShowDialog(EDialogType.ArtifactDescriptionDialog, data);
     }
     
 }
