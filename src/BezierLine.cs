@@ -94,8 +94,8 @@ public class BezierLine : MonoBehaviour {
 			for(int i = 1; i < segment.segments_per_line; i ++){
 				// With 50 steps, t runs 0..1 in 49 equal slices, so segments_per_line below 2
 				// draws nothing.
-				float t = ((float)i - 1f)/((float)segment.segments_per_line - 1);
-				float t1 = ((float)i )/((float)segment.segments_per_line - 1);
+				float t = (i - 1f)/(segment.segments_per_line - 1);
+				float t1 = (float)i/(segment.segments_per_line - 1);
 				// Scaled by 0.6 and shifted by (400,240) to place the gizmo in scene space.
 				Vector3 p1 = Evaluate(t, segment) * 0.6f;
 				p1.x += 400;

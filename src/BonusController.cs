@@ -70,7 +70,7 @@ public class BonusController : MonoBehaviour {
 			if(TimerBonus.GetTimer() > 0){
 				// The gold graphic sinks with remaining time: half the interval left gives y =
 				// -20.5, none left gives 0.
-				y_pos = - 41f * Mathf.Clamp((float)TimerBonus.GetTimer() / (float)time_interval, 0f, 1f);;
+				y_pos = - 41f * Mathf.Clamp((float)TimerBonus.GetTimer() / time_interval, 0f, 1f);
 			}
 			
 			// Keeps y within -41..0 even if time_interval is zero or the ratio is out of range.
@@ -109,7 +109,7 @@ public class BonusController : MonoBehaviour {
 				ParseRequest(result.Result);
 				EventAggregator.CallEvent(ESlotEvent.SlotEventBonusCollect, null);
 
-				GameObject go = Instantiate(particles) as GameObject;
+				GameObject go = Instantiate(particles);
 				
 				go.transform.parent = transform;
 				

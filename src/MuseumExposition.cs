@@ -70,7 +70,7 @@ public class MuseumExposition : MonoBehaviour
 			// its sole or first asset.
 			GameObject go = bundle.LoadAsset<GameObject>(bundle.GetAllAssetNames()[0]);            
 
-			inst = (GameObject)Instantiate(go);
+			inst = Instantiate(go);
 			inst.transform.SetParent(transform);
 			inst.transform.localPosition = Vector3.zero;
 			inst.transform.localScale = Vector3.one;

@@ -68,8 +68,8 @@ public class UIBezierLine : UITexture{
 		
 		if(!inited) Init();
 		
-		float t = ((float)sub_segment_id - 1f)/((float)bs.segments_per_line - 1);
-		float t1 = ((float)sub_segment_id )/((float)bs.segments_per_line - 1);
+		float t = (sub_segment_id - 1f)/(bs.segments_per_line - 1);
+		float t1 = (float)sub_segment_id/(bs.segments_per_line - 1);
 		
 		Vector3 point1 = line.Evaluate(t, bs);
 		Vector3 point2 = line.Evaluate(t1, bs);
@@ -103,8 +103,8 @@ public class UIBezierLine : UITexture{
 		foreach(Vector3 vert in v){
 			verts.Add(vert);
 		}
-		foreach(object vert in u){
-			uvs.Add((Vector2) vert);
+		foreach(Vector2 uv in u){
+			uvs.Add(uv);
 		}
 
 		foreach(Color col in c){

@@ -125,9 +125,9 @@ public class UIReel : MonoBehaviour
 			EventAggregator.CallEvent(ESlotEvent.AnticipationBegin);
 		}
 
-		if (mes != null && ((MessageStop)mes).reels.ContainsKey(id))
+		if (mes != null && m.reels.ContainsKey(id))
 		{
-			win_list = ((MessageStop)mes).reels[id];
+			win_list = m.reels[id];
 			// Symbols wrap in reverse order when delta.y is positive, so the win list is reversed
 			// to land top to bottom.
 			if (delta.y > 0)
@@ -418,7 +418,7 @@ public class UIReel : MonoBehaviour
 		MessageWinCombination m = (MessageWinCombination)mes;
 		if (m.combination.win_symbols.GetUpperBound(0) >= id)
 		{
-			foreach (int win_id in ((int[])m.combination.win_symbols.GetValue(id)))
+			foreach (int win_id in m.combination.win_symbols[id])
 			{
 				int id_on_reel = win_id;
 				if (delta.y < 0)
@@ -438,7 +438,7 @@ public class UIReel : MonoBehaviour
 		MessageHightLightSymbols m = (MessageHightLightSymbols)mes;
 		if (m.win_symbols.GetUpperBound(0) >= id)
 		{
-			foreach (int win_id in ((int[])m.win_symbols.GetValue(id)))
+			foreach (int win_id in m.win_symbols[id])
 			{
 				int id_on_reel = win_id;
 				if (delta.y < 0)
