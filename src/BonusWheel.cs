@@ -37,7 +37,7 @@ public class BonusWheel : MonoBehaviour {
 		
 		// The highlight fades out before it is destroyed, 0.4 s leaving time for the 0.3 s fade.
 		if(hightLightObject != null){
-			TweenAlpha ta = TweenAlpha.Begin(hightLightObject, 0.3f, 0);
+			TweenAlpha.Begin(hightLightObject, 0.3f, 0);
 			Destroy(hightLightObject, 0.4f);
 		}
 		

@@ -72,8 +72,7 @@ public class FreeSpinsControl : MonoBehaviour {
 			}
 			else
 			{
-				TweenValue countTinter = freeSpinsCount.GetComponent<TweenValue> ();
-				Destroy (countTinter);
+				Destroy (freeSpinsCount.GetComponent<TweenValue> ());
 
 				freeSpinsCount.text = SlotGame.current.free_spins.ToString();
 			}
@@ -83,8 +82,7 @@ public class FreeSpinsControl : MonoBehaviour {
 	private void OnFinishTweenLabel(){
 		freeSpinsCount.text = SlotGame.current.free_spins.ToString();
 		
-		TweenValue countTinter = freeSpinsCount.GetComponent<TweenValue> ();
-		Destroy (countTinter);
+		Destroy (freeSpinsCount.GetComponent<TweenValue> ());
 	}
 	
 	private void OnSpin(EventMessage mes) 

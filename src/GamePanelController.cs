@@ -205,7 +205,7 @@ public class GamePanelController : MonoBehaviour
             go_coin.GetComponentInChildren<ParticleSystem>().gameObject.SetActive(longAnimation);
         }
 
-        TweenPosition tp = TweenPosition.Begin(go_coin, 0.5f, Vector3.zero);
+        TweenPosition.Begin(go_coin, 0.5f, Vector3.zero);
         StartCoroutine(AnimateCoin(go_coin));
     }
 
@@ -230,7 +230,7 @@ public class GamePanelController : MonoBehaviour
         GameSound.PlayFX(this.coinsFlySound);
         // The tween moves localPosition, so the counter icon's world position is converted into
         // parentTransform's local space.
-        TweenPosition tp = TweenPosition.Begin(go, 0.5f, parentTransform.InverseTransformPoint( this.skulImage.transform.position));
+        TweenPosition.Begin(go, 0.5f, parentTransform.InverseTransformPoint( this.skulImage.transform.position));
 
         yield return new WaitForSeconds(0.5f);
         UpdateCounter();

@@ -31,16 +31,14 @@ public class GameServer : MonoBehaviour {
 
 	public string host {
 		get {
-			string h = isDebug ? debug : prod;
-			return h;
+			return isDebug ? debug : prod;
 		}
 
 	}
 
 	public string domain {
 		get {
-			string d = isDebug ? debug_domain : prod_domain;
-			return d;
+			return isDebug ? debug_domain : prod_domain;
 		}
 		
 	}

@@ -88,10 +88,9 @@ public class LobbyGameItem : MonoBehaviour {
     {
         if (!isUnlocked)
         {
-            EDialogType type = EDialogType.LockGameDialog;
             Dictionary<string, object> dict = new Dictionary<string,object>();
             dict.Add("game_id" , game_id);
-            DialogManager.ShowDialog(type , dict);
+            DialogManager.ShowDialog(EDialogType.LockGameDialog, dict);
         }
         else
         {

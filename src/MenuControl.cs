@@ -9,11 +9,9 @@ public class MenuControl : GameBaseControl {
 	/// Passes the current scene name so the menu knows where it was opened from.
 	/// </summary>
 	public void OnClick () {
-		EDialogType dialog = EDialogType.GameMenuDialog;
-		
 		Dictionary<string, object> data = new Dictionary<string, object> ();
 		data.Add ("location", Application.loadedLevelName);
-		DialogManager.ShowDialog (dialog, data);
+		DialogManager.ShowDialog (EDialogType.GameMenuDialog, data);
 	}
 
 	#endregion

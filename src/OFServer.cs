@@ -120,15 +120,13 @@ public class OFServer : MonoBehaviour
 
             case "bonus/rewardvideo_bonus_collect":
                 // Reward-video bonus is a fixed 250 added to money1.
-                var _money = 250f;
-                player.money1 += _money;
+                player.money1 += 250f;
                 data.fields.Add("player", player.ToJson());
                 data.fields.Add("game_settings", OFGameSettings.GetGameSettingJSON());
                 break;
 
             case "bonus/levelup_collect":
-                var b = player.GetBonusForLevelUp();
-                player.money1 += b;
+                player.money1 += player.GetBonusForLevelUp();
                 data.fields.Add("player", player.ToJson());
                 break;
             case "promotion/check_no_money_spin":

@@ -40,14 +40,12 @@ public class PromotionWindowData {
 
 		switch(promoType) {
 			case EPromoType.sale: 
-				int time = options.ToInt("remain_time");
-				TimerSale.StartTimer(time);
+				TimerSale.StartTimer(options.ToInt("remain_time"));
 				EventAggregator.CallEvent(ESlotEvent.SlotEventNeedRefreshPrice);
 				break;
 			case EPromoType.discount: 
-				int ctime = options.ToInt("remain_time");
 				packet_name = options.ToString("packet_name");
-				TimerSale.StartTimer(ctime);
+				TimerSale.StartTimer(options.ToInt("remain_time"));
 				EventAggregator.CallEvent(ESlotEvent.SlotEventNeedRefreshPrice);
 				break;
 			case EPromoType.info: 

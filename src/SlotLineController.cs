@@ -224,8 +224,7 @@ public class SlotLineController : MonoBehaviour
     public string ColorToHex(Color32 color)
     {
         // Alpha is dropped; red 255, green 128, blue 0 gives "0xFF8000".
-        string hex = "0x" + color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return hex;
+        return "0x" + color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     public Color HexToColor(string hex)
