@@ -131,17 +131,17 @@ public class FreeSpinsControl : MonoBehaviour {
 	private void ShowPanel () {
 		FreeSpinsPanel.gameObject.SetActive(true);
 		// The panel slides in from below. HidePanel uses the same x with a lower y.
-		TweenPosition ten = TweenPosition.Begin (FreeSpinsPanel.gameObject, 0.5f, new Vector3 (370, -264, 0));
-		ten.method = UITweener.Method.EaseOut;
+		TweenPosition tp = TweenPosition.Begin (FreeSpinsPanel.gameObject, 0.5f, new Vector3 (370, -264, 0));
+		tp.method = UITweener.Method.EaseOut;
 		// Clears the callback left by an earlier hide so the panel is not switched off after
 		// showing.
-		ten.onFinishAction = null;
+		tp.onFinishAction = null;
 	}
 
 	private void HidePanel () {
-		TweenPosition ten = TweenPosition.Begin (FreeSpinsPanel.gameObject, 0.5f, new Vector3 (370, -500, 0));
-		ten.method = UITweener.Method.EaseIn;
-		ten.onFinishAction = OnHide;
+		TweenPosition tp = TweenPosition.Begin (FreeSpinsPanel.gameObject, 0.5f, new Vector3 (370, -500, 0));
+		tp.method = UITweener.Method.EaseIn;
+		tp.onFinishAction = OnHide;
 	}
 
 	private void OnHide () {

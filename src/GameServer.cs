@@ -60,17 +60,17 @@ public class GameServer : MonoBehaviour {
 	/// Counter shared by every instance; RequestNumber increments it before returning, so the first
 	/// number handed out is 1.
 	/// </summary>
-	static int reguest_num;
+	static int request_num;
 
 	public static int RequestNumber {
 		get {
-			return ++reguest_num;
+			return ++request_num;
 		}
 	}
 
 	public static int CurrentRequestNumber {
 		get {
-			return reguest_num;
+			return request_num;
 		}
 	}
 
@@ -172,7 +172,7 @@ public class GameServer : MonoBehaviour {
 					else {
 						if(Game.debug) Debug.LogWarning(rd.www.url + "  SUCCESS = " + rd.www.text);
 					}
-					rd.Nitify();
+					rd.Notify();
 
 					// The head of the queue is removed only after its callback or OnRetry sets
 					// processed, which keeps later requests from overtaking it.

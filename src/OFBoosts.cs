@@ -61,16 +61,16 @@ public class OFBoosts {
 
     public void BuyBoost(int id)
     {
-        var bostItem = boosts.Find(b => b.id == id);
-        // No balance check here; money2 can go negative, and an unknown id leaves bostItem null
+        var boostItem = boosts.Find(b => b.id == id);
+        // No balance check here; money2 can go negative, and an unknown id leaves boostItem null
         // and throws.
-        OFPlayer.current.money2 -= bostItem.cost;
+        OFPlayer.current.money2 -= boostItem.cost;
         OFPlayer.current.active_boost = id;
     }
 
     public float GetMultiplier(int id)
     {
-        var bostItem = boosts.Find(b => b.id == id);
-        return bostItem.multiplier;
+        var boostItem = boosts.Find(b => b.id == id);
+        return boostItem.multiplier;
     }
 }

@@ -35,7 +35,7 @@ public class OFGame
         }
     }
 
-    public JSON GetGameConfinJSON()
+    public JSON GetGameConfigJSON()
     {
         var json = new JSON();
         json.fields.Add("reels", reels.ToJSON());

@@ -57,7 +57,7 @@ public class OFServer : MonoBehaviour
 
             case "games/config":
                 if (game != null)
-                    data.fields.Add("config", game.GetGameConfinJSON());
+                    data.fields.Add("config", game.GetGameConfigJSON());
                 break;
 
             case "payments/list":
@@ -93,7 +93,7 @@ public class OFServer : MonoBehaviour
 
             case "games/start_game":
                 game = new OFGame(player);
-                data.fields.Add("config", game.GetGameConfinJSON());
+                data.fields.Add("config", game.GetGameConfigJSON());
                 data.fields.Add("state", game.GetGameStateJSON());
                 break;
 
@@ -160,6 +160,6 @@ public class OFServer : MonoBehaviour
 
 
         // Signals completion after Result is set, so listeners read the final data.
-        req.Nitify();
+        req.Notify();
     }
 }

@@ -4,7 +4,7 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// One request to the game server: Init makes it ready for an attempt, Nitify ends the attempt.
+/// One request to the game server: Init makes it ready for an attempt, Notify ends the attempt.
 /// </summary>
 public class RequestData
 {
@@ -88,7 +88,7 @@ public class RequestData
     /// On success the answer's data becomes Result and the callback runs; a failure below the
     /// fifth is retried at the back of the queue, and after OnError the error dialog's retry does it.
     /// </summary>
-    public void Nitify()
+    public void Notify()
     {
         if (local || ReadAnswer())
         {
