@@ -1,11 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Empty component with only a constructor.
+/// Empty component.
 /// </summary>
 public class SpinControl : MonoBehaviour
 {
-	public SpinControl()
-	{
-	}
 }

@@ -256,8 +256,6 @@ public class UIReel : MonoBehaviour
 		this.symbols = list.ToArray();
 	}
 
-	static System.Comparison<UISymbol> op;
-
 	/// <summary>
 	/// Called with the frame time by the owner, not by Unity, so all reels move in the same step.
 	/// </summary>

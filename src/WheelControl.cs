@@ -5,9 +5,6 @@ using UnityEngine;
 /// </summary>
 public class WheelControl : MonoBehaviour
 {
-	public WheelControl()
-	{
-	}
     // Use this for initialization
     void Start()
     {
