@@ -70,7 +70,7 @@ namespace UnityEngine
         {
             for (int pass = 0; pass < 4 && objects.Count > 0; pass++)
                 foreach (GameObject g in objects.ToArray())
-                    if (g.transform.up is null) Kill(g);
+                    if (g.transform.parentTransform is null) Kill(g);
             objects.Clear();
             behaviours.Clear();
             routines.Clear();
@@ -82,7 +82,7 @@ namespace UnityEngine
             PlayerPrefs.Drop();
         }
 
-        public static GameObject[] Roots() => objects.FindAll(g => g.transform.up is null).ToArray();
+        public static GameObject[] Roots() => objects.FindAll(g => g.transform.parentTransform is null).ToArray();
 
         public static void RegisterScene(string name, Action builder) => scenes[name] = builder;
 
@@ -94,7 +94,7 @@ namespace UnityEngine
                 return;
             }
             foreach (GameObject g in objects.ToArray())
-                if (g.transform.up is null && !g.keep) Kill(g);
+                if (g.transform.parentTransform is null && !g.keep) Kill(g);
             Application.loadedLevelName = name;
             build();
         }

@@ -61,10 +61,10 @@ namespace UnityEngine
                 if (g.activeInHierarchy && (g.name == name || g.Path() == name || g.Path().EndsWith("/" + name))) return g;
             return null;
         }
-        string Path() => transform.up is null ? name : transform.up.gameObject.Path() + "/" + name;
+        string Path() => transform.parentTransform is null ? name : transform.parentTransform.gameObject.Path() + "/" + name;
 
         public bool activeSelf => self;
-        public bool activeInHierarchy => self && !destroyed && (transform.up is null || transform.up.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => self && !destroyed && (transform.parentTransform is null || transform.parentTransform.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -140,7 +140,7 @@ namespace UnityEngine
         }
         public T GetComponentInParent<T>()
         {
-            for (Transform t = transform; !(t is null); t = t.up)
+            for (Transform t = transform; !(t is null); t = t.parentTransform)
             {
                 T c = t.gameObject.GetComponent<T>();
                 if (c != null) return c;
@@ -220,7 +220,7 @@ namespace UnityEngine
             foreach (Transform k in st.kids)
             {
                 GameObject kc = Copy(k.gameObject, map, list);
-                kc.transform.up = dt;
+                kc.transform.parentTransform = dt;
                 dt.kids.Add(kc.transform);
                 kc.self = k.gameObject.self;
             }

@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         Vector3 lp, ls = Vector3.one;
         Quaternion lr = Quaternion.identity;
-        internal Transform up;
+        internal Transform parentTransform;
         internal readonly List<Transform> kids = new List<Transform>();
 
         internal Transform() { }
@@ -19,29 +19,29 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Quaternion rotation
         {
-            get => up is null ? lr : up.rotation * lr;
-            set => lr = up is null ? value : Quaternion.Inverse(up.rotation) * value;
+            get => parentTransform is null ? lr : parentTransform.rotation * lr;
+            set => lr = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
         public Vector3 position
         {
-            get => up is null ? lp : up.TransformPoint(lp);
-            set => lp = up is null ? value : up.InverseTransformPoint(value);
+            get => parentTransform is null ? lp : parentTransform.TransformPoint(lp);
+            set => lp = parentTransform is null ? value : parentTransform.InverseTransformPoint(value);
         }
-        public Vector3 lossyScale => up is null ? ls : Vector3.Scale(up.lossyScale, ls);
+        public Vector3 lossyScale => parentTransform is null ? ls : Vector3.Scale(parentTransform.lossyScale, ls);
 
-        public Transform parent { get => up; set => SetParent(value, true); }
+        public Transform parent { get => parentTransform; set => SetParent(value, true); }
         public int childCount => kids.Count;
         public Transform GetChild(int index) => kids[index];
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (ReferenceEquals(p, up)) return;
+            if (ReferenceEquals(p, parentTransform)) return;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
             bool was = gameObject.activeInHierarchy;
-            up?.kids.Remove(this);
-            up = p;
+            parentTransform?.kids.Remove(this);
+            parentTransform = p;
             p?.kids.Add(this);
             if (worldPositionStays)
             {
@@ -54,19 +54,19 @@ namespace UnityEngine
 
         internal void Detach()
         {
-            up?.kids.Remove(this);
-            up = null;
+            parentTransform?.kids.Remove(this);
+            parentTransform = null;
         }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             p = lp + lr * Vector3.Scale(ls, p);
-            return up is null ? p : up.TransformPoint(p);
+            return parentTransform is null ? p : parentTransform.TransformPoint(p);
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            if (!(up is null)) p = up.InverseTransformPoint(p);
+            if (!(parentTransform is null)) p = parentTransform.InverseTransformPoint(p);
             return Div(Quaternion.Inverse(lr) * (p - lp), ls);
         }
 
